@@ -98,4 +98,64 @@ namespace Friends
             }
         }
     }
+
+    /// <summary>
+    /// One relationship of a page, named by the Xbox user id of the other player.
+    /// </summary>
+    public class XboxSocialRelationship
+    {
+        private System.IntPtr m_Self = System.IntPtr.Zero;
+        public m_string XboxUserId { get { return Marshal.PtrToStringUni(XboxSocialRelationshipPlugin.XboxSocialRelationship_XboxUserId(m_Self)); } }
+
+        public XboxSocialRelationship(System.IntPtr self) { m_Self = self; }
+    }
+
+    /// <summary>
+    /// The relationships of one page, owned by the result that answered them.
+    /// </summary>
+    public class XboxSocialRelationshipList
+    {
+        private System.IntPtr m_Self = System.IntPtr.Zero;
+        public m_s32 Length { get { return XboxSocialRelationshipListPlugin.XboxSocialRelationshipList_Length(m_Self); } }
+        public XboxSocialRelationship this[m_s32 index] { get { return new XboxSocialRelationship(XboxSocialRelationshipListPlugin.XboxSocialRelationshipList_GetAt(m_Self, index)); } }
+
+        public XboxSocialRelationshipList(System.IntPtr self) { m_Self = self; }
+    }
+
+    public class XboxSocialRelationshipResultPlugin
+    {
+        [DllImport("Friends")]
+        public static extern System.IntPtr XboxSocialRelationshipResult_Items(System.IntPtr self);
+
+        [DllImport("Friends")]
+        public static extern m_u32 XboxSocialRelationshipResult_TotalCount(System.IntPtr self);
+
+        [DllImport("Friends")]
+        public static extern m_s32 XboxSocialRelationshipResult_HasNext(System.IntPtr self);
+
+        /// <summary>
+        /// Answers whether the request started; only then does the native side call callback,
+        /// with userData, once the next page is there.
+        /// </summary>
+        [DllImport("Friends")]
+        public static extern bool XboxSocialRelationshipResult_GetNextAsync(System.IntPtr self, m_u32 maxItems, UnityAOT.ObjectResultCallback callback, System.IntPtr userData);
+
+        [DllImport("Friends")]
+        public static extern void XboxSocialRelationshipResult_Dispose(System.IntPtr self);
+    }
+
+    public class XboxSocialRelationshipListPlugin
+    {
+        [DllImport("Friends")]
+        public static extern m_s32 XboxSocialRelationshipList_Length(System.IntPtr self);
+
+        [DllImport("Friends")]
+        public static extern System.IntPtr XboxSocialRelationshipList_GetAt(System.IntPtr self, m_s32 index);
+    }
+
+    public class XboxSocialRelationshipPlugin
+    {
+        [DllImport("Friends")]
+        public static extern System.IntPtr XboxSocialRelationship_XboxUserId(System.IntPtr self);
+    }
 }
