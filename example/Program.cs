@@ -11,8 +11,9 @@ static class Program
         switch (job)
         {
             case "video": return VideoJob.Run(rest);
+            case "friends": return FriendsJob.Run(rest);
         }
-        Console.Error.WriteLine("usage: video <clip> <width> <height>");
+        Console.Error.WriteLine("usage: video <clip> <width> <height> | friends <page size> <xuid>...");
         return 2;
     }
 }
