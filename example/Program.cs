@@ -12,8 +12,9 @@ static class Program
         {
             case "video": return VideoJob.Run(rest);
             case "friends": return FriendsJob.Run(rest);
+            case "multiplayer": return MultiplayerJob.Run(rest);
         }
-        Console.Error.WriteLine("usage: video <clip> <width> <height> | friends <page size> <xuid>...");
+        Console.Error.WriteLine("usage: video <clip> <width> <height> | friends <page size> <xuid>... | multiplayer <lobby template> <hopper> <userId>...");
         return 2;
     }
 }

@@ -1,0 +1,460 @@
+// Stand-in for the native "Multiplayer" library: the console's multiplayer service, a game's
+// server that is not on this machine. It keeps the lobby and game sessions, their members and the
+// events of each call in this process, so that every answer is computed from the calls made.
+// Every handle an entry answers is a Handle, released by its matching _Dispose.
+//
+// The codes it uses:
+//   event types:     the EventType enum below, in its order from 0
+//   session types:   0 none, 1 lobby, 2 game
+//   match status:    0 none, 1 searching, 2 completed, 3 canceled, 4 failed (Multiplayer.MatchStatus)
+//   joinability:     0 none, 1 joinable by friends, 2 invite only, 3 disable while game in
+//                    progress, 4 closed (UnityPlugin.Joinability), kept as it is set
+//   member status:   0 inactive, 1 active (in the lobby or the game)
+//   error code:      kInvalidArgument, for a call that can't be done; 0 for every other
+#include <algorithm>
+#include <cstdint>
+#include <map>
+#include <memory>
+#include <string>
+#include <vector>
+
+using std::make_shared;
+using std::shared_ptr;
+using std::u16string;
+using std::vector;
+
+enum EventType
+{
+    UserAdded, UserRemoved, MemberJoined, MemberLeft, HostChanged, JoinLobbyCompleted,
+    SessionPropertyChanged, MemberPropertyChanged, LocalMemberConnectionAddressWriteCompleted,
+    JoinabilityStateChanged, PerformQosMeasurements, FindMatchCompleted, JoinGameCompleted,
+    LeaveGameCompleted, InviteSent, TournamentRegistrationStateChanged, TournamentGameSessionReady
+};
+enum SessionType { NoSession, LobbySession, GameSession };
+enum MatchStatus { MatchNone, MatchSearching, MatchCompleted, MatchCanceled, MatchFailed };
+enum MemberStatus { Inactive, Active };
+static const int kInvalidArgument = int(0x80070057);
+
+typedef std::map<u16string, u16string> Map;
+
+struct Member
+{
+    uint32_t id;
+    u16string xboxUserId, gamertag, connectionAddress, deviceToken;
+    bool local, inLobby, inGame;
+    Map properties;
+};
+typedef shared_ptr<Member> MemberPtr;
+
+struct Session
+{
+    int type;
+    u16string correlationId, reference, constants;
+    vector<MemberPtr> members;
+    MemberPtr host;
+    Map properties;
+};
+
+struct Event
+{
+    int type, sessionType, errorCode;
+    uint64_t context;
+    u16string errorMessage;
+};
+
+struct Handle
+{
+    shared_ptr<Session> session;
+    MemberPtr member;
+    shared_ptr<Event> event;
+    vector<MemberPtr> members;
+    vector<shared_ptr<Event>> events;
+    u16string text;
+};
+
+struct Manager
+{
+    shared_ptr<Session> lobby, game;
+    vector<shared_ptr<Event>> events;
+    int matchStatus = MatchNone, joinability = 0;
+    bool autoFill = false;
+    int64_t estimatedWaitTime = 0;
+    u16string hopper;
+    uint32_t sessionCount = 0, memberCount = 0;
+};
+static Manager gManager;
+
+static const char16_t kLocalDevice[] = u"this-device";
+static const char16_t kRemoteDevice[] = u"other-device";
+
+static u16string Str(const char16_t* text) { return text ? text : u""; }
+static u16string Num(long long n) { std::string s = std::to_string(n); return u16string(s.begin(), s.end()); }
+static Handle& H(void* self) { return *static_cast<Handle*>(self); }
+static Session& S(void* self) { return *H(self).session; }
+static Member& M(void* self) { return *H(self).member; }
+static Event& E(void* self) { return *H(self).event; }
+static void* Wrap(Handle handle) { return new Handle(std::move(handle)); }
+static void* MemberHandle(const MemberPtr& member) { return member ? Wrap({ .member = member }) : nullptr; }
+static const char16_t* Text(void* self, const u16string& text) { return (H(self).text = text).c_str(); }
+
+static u16string Json(const Map& map)
+{
+    u16string json;
+    for (auto& property : map)
+    {
+        json += (json.empty() ? u"{\"" : u",\"") + property.first + u"\":" + property.second;
+    }
+    return json.empty() ? u"{}" : json + u"}";
+}
+
+static shared_ptr<Event> Raise(int type, int sessionType, uint64_t context = 0)
+{
+    auto event = make_shared<Event>(Event{ type, sessionType, 0, context });
+    gManager.events.push_back(event);
+    return event;
+}
+
+static void Fail(Event& event, const char16_t* why)
+{
+    event.errorCode = kInvalidArgument;
+    event.errorMessage = why;
+}
+
+static shared_ptr<Session> NewSession(int type, const u16string& templateName, const u16string& name)
+{
+    u16string number = Num(++gManager.sessionCount);
+    u16string sessionName = name.empty() ? (type == LobbySession ? u"lobby-" : u"game-") + number : name;
+    return make_shared<Session>(Session{ type, u"correlation-" + number, templateName + u"/" + sessionName,
+        u"{\"sessionTemplateName\":\"" + templateName + u"\"}" });
+}
+
+static MemberPtr NewMember(const u16string& xboxUserId, bool local)
+{
+    uint32_t id = ++gManager.memberCount;
+    return make_shared<Member>(Member{ id, xboxUserId, u"Player " + xboxUserId,
+        local ? u"" : u"remote-address-" + Num(id), local ? kLocalDevice : kRemoteDevice, local, false, false });
+}
+
+static MemberPtr Find(const Session& session, const u16string& xboxUserId)
+{
+    for (auto& member : session.members)
+    {
+        if (member->xboxUserId == xboxUserId)
+        {
+            return member;
+        }
+    }
+    return nullptr;
+}
+
+static void SetHost(Session& session, const MemberPtr& host, uint64_t context)
+{
+    if (session.host != host)
+    {
+        session.host = host;
+        Raise(HostChanged, session.type, context);
+    }
+}
+
+static void Join(Session& session, const vector<MemberPtr>& members)
+{
+    for (auto& member : members)
+    {
+        session.members.push_back(member);
+        (session.type == LobbySession ? member->inLobby : member->inGame) = true;
+    }
+    Raise(MemberJoined, session.type);
+    if (!session.host && !session.members.empty())
+    {
+        SetHost(session, session.members[0], 0);
+    }
+}
+
+static void Leave(Session& session, const vector<MemberPtr>& members)
+{
+    for (auto& member : members)
+    {
+        std::erase(session.members, member);
+        (session.type == LobbySession ? member->inLobby : member->inGame) = false;
+    }
+    Raise(MemberLeft, session.type);
+    if (std::find(members.begin(), members.end(), session.host) != members.end())
+    {
+        session.host = nullptr;
+        if (!session.members.empty())
+        {
+            SetHost(session, session.members[0], 0);
+        }
+    }
+}
+
+// Raises the event of a call for a local user and answers that user's lobby member, or fails the
+// event when the user is not one.
+static MemberPtr LocalMember(void* self, int userId, int type, uint64_t context)
+{
+    auto event = Raise(type, S(self).type, context);
+    MemberPtr member = Find(S(self), Num(userId));
+    if (!member)
+    {
+        Fail(*event, u"the user is not a lobby member");
+    }
+    return member;
+}
+
+static void SetProperty(Session& session, const char16_t* name, const char16_t* valueJson, uint64_t context)
+{
+    session.properties[Str(name)] = Str(valueJson);
+    Raise(SessionPropertyChanged, session.type, context);
+}
+
+static void JoinLobby(const char16_t* handleId, const vector<u16string>& xboxUserIds)
+{
+    for (auto& xboxUserId : xboxUserIds)
+    {
+        auto event = Raise(JoinLobbyCompleted, LobbySession);
+        if (Str(handleId).empty())
+        {
+            Fail(*event, u"the handle id is empty");
+        }
+        else if (!Find(*gManager.lobby, xboxUserId))
+        {
+            Join(*gManager.lobby, { NewMember(xboxUserId, true) });
+        }
+    }
+}
+
+static void StartGame(const u16string& templateName, const u16string& name, const vector<MemberPtr>& members)
+{
+    gManager.game = NewSession(GameSession, templateName, name);
+    Join(*gManager.game, members);
+}
+
+static void CompleteMatch()
+{
+    vector<MemberPtr> members = gManager.lobby->members;
+    if (gManager.autoFill)
+    {
+        members.push_back(NewMember(Num(9000000000LL + gManager.memberCount + 1), false));
+    }
+    Raise(PerformQosMeasurements, GameSession);
+    StartGame(gManager.hopper, u"", members);
+    gManager.matchStatus = MatchCompleted;
+    gManager.estimatedWaitTime = 0;
+    Raise(FindMatchCompleted, GameSession);
+}
+
+#define DISPOSE(Name) void Name##_Dispose(void* self) { delete &H(self); }
+
+#define MEMBER_LIST(Name) \
+    uint32_t Name##_Length(void* self) { return uint32_t(H(self).members.size()); } \
+    void* Name##_GetAt(void* self, uint32_t idx) { return idx < H(self).members.size() ? MemberHandle(H(self).members[idx]) : nullptr; } \
+    DISPOSE(Name)
+
+#define SESSION(Name) \
+    const char16_t* Name##_CorrelationId(void* self) { return S(self).correlationId.c_str(); } \
+    const char16_t* Name##_SessionReference(void* self) { return S(self).reference.c_str(); } \
+    void* Name##_Members(void* self) { return Wrap({ .members = S(self).members }); } \
+    MEMBER_LIST(Name##_Members) \
+    void* Name##_Host(void* self) { return MemberHandle(S(self).host); } \
+    const char16_t* Name##_Properties(void* self) { return Text(self, Json(S(self).properties)); } \
+    const char16_t* Name##_SessionConstants(void* self) { return S(self).constants.c_str(); } \
+    DISPOSE(Name) \
+    int Name##_IsHost(void* self, const char16_t* xboxUserId) { return S(self).host && S(self).host->xboxUserId == Str(xboxUserId); } \
+    void Name##_SetProperties(void* self, const char16_t* name, const char16_t* valueJson, uint64_t context) { SetProperty(S(self), name, valueJson, context); } \
+    void Name##_SetSynchronizedProperties(void* self, const char16_t* name, const char16_t* valueJson, uint64_t context) { SetProperty(S(self), name, valueJson, context); } \
+    void Name##_SetSynchronizedHost(void* self, void* gameHost, uint64_t context) { SetHost(S(self), H(gameHost).member, context); }
+
+extern "C" {
+
+void MultiplayerManager_Initialize(const char16_t* lobbySessionTemplateName)
+{
+    gManager = Manager();
+    gManager.lobby = NewSession(LobbySession, Str(lobbySessionTemplateName), u"");
+}
+
+void MultiplayerManager_FindMatch(const char16_t* hopperName, const char16_t* attributes, int64_t timeoutTicks)
+{
+    if (Str(hopperName).empty())
+    {
+        gManager.matchStatus = MatchFailed;
+        Fail(*Raise(FindMatchCompleted, GameSession), u"the hopper name is empty");
+        return;
+    }
+    gManager.hopper = hopperName;
+    gManager.matchStatus = MatchSearching;
+    gManager.estimatedWaitTime = timeoutTicks / 2;
+}
+
+void MultiplayerManager_CancelMatch()
+{
+    if (gManager.matchStatus == MatchSearching)
+    {
+        gManager.matchStatus = MatchCanceled;
+        gManager.estimatedWaitTime = 0;
+        Raise(FindMatchCompleted, GameSession);
+    }
+}
+
+void MultiplayerManager_JoinLobby(const char16_t* handleId, int userId)
+{
+    JoinLobby(handleId, { Num(userId) });
+}
+
+void MultiplayerManager_JoinLobbyFromProtocolActivationUri(const char16_t* uri, int userId)
+{
+    JoinLobby(uri, { Num(userId) });
+}
+
+void MultiplayerManager_JoinLobbyForUsers(const char16_t* handleId, const char16_t** userXuids, int numUserXuids)
+{
+    JoinLobby(handleId, vector<u16string>(userXuids, userXuids + numUserXuids));
+}
+
+void MultiplayerManager_JoinLobbyFromProtocolActivationUriForUsers(const char16_t* uri, const char16_t** userXuids, int numUserXuids)
+{
+    JoinLobby(uri, vector<u16string>(userXuids, userXuids + numUserXuids));
+}
+
+void MultiplayerManager_InvitePartyToGame()
+{
+    Raise(InviteSent, GameSession);
+}
+
+void MultiplayerManager_JoinGameFromLobby(const char16_t* sessionTemplateName)
+{
+    StartGame(Str(sessionTemplateName), u"", gManager.lobby->members);
+    Raise(JoinGameCompleted, GameSession);
+}
+
+void MultiplayerManager_JoinGame(const char16_t* sessionName, const char16_t* sessionTemplateName)
+{
+    StartGame(Str(sessionTemplateName), Str(sessionName), gManager.lobby->members);
+    Raise(JoinGameCompleted, GameSession);
+}
+
+void MultiplayerManager_LeaveGame()
+{
+    if (gManager.game)
+    {
+        Leave(*gManager.game, vector<MemberPtr>(gManager.game->members));
+        gManager.game.reset();
+        Raise(LeaveGameCompleted, GameSession);
+    }
+}
+
+// Completes a pending match, then answers what happened since the last call, and starts anew.
+void* MultiplayerManager_DoWork()
+{
+    if (gManager.matchStatus == MatchSearching)
+    {
+        CompleteMatch();
+    }
+    return Wrap({ .events = std::move(gManager.events) });
+}
+
+void MultiplayerManager_SetJoinInProgress(int joinability)
+{
+    gManager.joinability = joinability;
+    Raise(JoinabilityStateChanged, LobbySession);
+}
+
+int MultiplayerManager_MatchStatus() { return gManager.matchStatus; }
+int64_t MultiplayerManager_EstimatedMatchWaitTime() { return gManager.estimatedWaitTime; }
+void* MultiplayerManager_LobbySession() { return gManager.lobby ? Wrap({ .session = gManager.lobby }) : nullptr; }
+void* MultiplayerManager_GameSession() { return gManager.game ? Wrap({ .session = gManager.game }) : nullptr; }
+int MultiplayerManager_Joinability() { return gManager.joinability; }
+int MultiplayerManager_AutoFillMembersDuringMatchmaking() { return gManager.autoFill; }
+void MultiplayerManager_SetAutoFillMembersDuringMatchmaking(bool val) { gManager.autoFill = val; }
+
+SESSION(MultiplayerLobbySession)
+SESSION(MultiplayerGameSession)
+
+void* MultiplayerLobbySession_LocalMembers(void* self)
+{
+    Handle handle;
+    for (auto& member : S(self).members)
+    {
+        if (member->local)
+        {
+            handle.members.push_back(member);
+        }
+    }
+    return Wrap(std::move(handle));
+}
+MEMBER_LIST(MultiplayerLobbySession_LocalMembers)
+
+void MultiplayerLobbySession_AddLocalUser(void* self, int userId)
+{
+    Raise(UserAdded, LobbySession);
+    if (!Find(S(self), Num(userId)))
+    {
+        Join(S(self), { NewMember(Num(userId), true) });
+    }
+}
+
+void MultiplayerLobbySession_RemoveLocalUser(void* self, int userId)
+{
+    MemberPtr member = LocalMember(self, userId, UserRemoved, 0);
+    if (member)
+    {
+        Leave(S(self), { member });
+    }
+}
+
+void MultiplayerLobbySession_SetLocalMemberProperties(void* self, int userId, const char16_t* name, const char16_t* valueJson, uint64_t context)
+{
+    MemberPtr member = LocalMember(self, userId, MemberPropertyChanged, context);
+    if (member)
+    {
+        member->properties[Str(name)] = Str(valueJson);
+    }
+}
+
+void MultiplayerLobbySession_DeleteLocalMemberProperties(void* self, int userId, const char16_t* name, uint64_t context)
+{
+    MemberPtr member = LocalMember(self, userId, MemberPropertyChanged, context);
+    if (member)
+    {
+        member->properties.erase(Str(name));
+    }
+}
+
+void MultiplayerLobbySession_SetLocalMemberConnectionAddress(void* self, int userId, const char16_t* connectionAddress, uint64_t context)
+{
+    MemberPtr member = LocalMember(self, userId, LocalMemberConnectionAddressWriteCompleted, context);
+    if (member)
+    {
+        member->connectionAddress = Str(connectionAddress);
+    }
+}
+
+void MultiplayerLobbySession_InviteFriends(void* self, int userId, const char16_t* contextStringId, const char16_t* customActivationContext)
+{
+    LocalMember(self, userId, InviteSent, 0);
+}
+
+int MultiplayerEvent_ErrorCode(void* self) { return E(self).errorCode; }
+const char16_t* MultiplayerEvent_ErrorMessage(void* self) { return E(self).errorMessage.c_str(); }
+uint32_t MultiplayerEvent_EventType(void* self) { return E(self).type; }
+uint32_t MultiplayerEvent_SessionType(void* self) { return E(self).sessionType; }
+uint64_t MultiplayerEvent_Context(void* self) { return E(self).context; }
+DISPOSE(MultiplayerEvent)
+
+uint32_t MultiplayerEventList_Length(void* self) { return uint32_t(H(self).events.size()); }
+void* MultiplayerEventList_GetAt(void* self, uint32_t idx) { return idx < H(self).events.size() ? Wrap({ .event = H(self).events[idx] }) : nullptr; }
+DISPOSE(MultiplayerEventList)
+
+uint32_t MultiplayerMember_MemberId(void* self) { return M(self).id; }
+const char16_t* MultiplayerMember_TeamId(void* self) { return u""; }
+const char16_t* MultiplayerMember_XboxUserId(void* self) { return M(self).xboxUserId.c_str(); }
+const char16_t* MultiplayerMember_DebugGamertag(void* self) { return M(self).gamertag.c_str(); }
+int MultiplayerMember_IsLocal(void* self) { return M(self).local; }
+int MultiplayerMember_IsInLobby(void* self) { return M(self).inLobby; }
+int MultiplayerMember_IsInGame(void* self) { return M(self).inGame; }
+uint32_t MultiplayerMember_Status(void* self) { return M(self).inLobby || M(self).inGame ? Active : Inactive; }
+const char16_t* MultiplayerMember_ConnectionAddress(void* self) { return M(self).connectionAddress.c_str(); }
+const char16_t* MultiplayerMember_Properties(void* self) { return Text(self, Json(M(self).properties)); }
+DISPOSE(MultiplayerMember)
+int MultiplayerMember_IsMemberOnSameDevice(void* self, void* member) { return M(self).deviceToken == M(member).deviceToken; }
+
+}
