@@ -10,6 +10,7 @@
 //   joinability:     0 none, 1 joinable by friends, 2 invite only, 3 disable while game in
 //                    progress, 4 closed (UnityPlugin.Joinability), kept as it is set
 //   member status:   0 inactive, 1 active (in the lobby or the game)
+//   initialization failure cause, of a match: 0 none, 1 matchmaking
 //   error code:      kInvalidArgument, for a call that can't be done; 0 for every other
 #include <algorithm>
 #include <cstdint>
@@ -33,6 +34,7 @@ enum EventType
 enum SessionType { NoSession, LobbySession, GameSession };
 enum MatchStatus { MatchNone, MatchSearching, MatchCompleted, MatchCanceled, MatchFailed };
 enum MemberStatus { Inactive, Active };
+enum FailureCause { NoFailure, MatchmakingFailure };
 static const int kInvalidArgument = int(0x80070057);
 
 typedef std::map<u16string, u16string> Map;
@@ -59,7 +61,12 @@ struct Event
 {
     int type, sessionType, errorCode;
     uint64_t context;
-    u16string errorMessage;
+    u16string errorMessage, xboxUserId, properties;
+    vector<MemberPtr> members;
+    MemberPtr member;
+    uint32_t status = 0, cause = 0;     // match status and failure cause, or registration state and reason
+    uint64_t startTime = 0;
+    shared_ptr<Map> addressToDeviceTokens;
 };
 
 struct Handle
@@ -69,6 +76,8 @@ struct Handle
     shared_ptr<Event> event;
     vector<MemberPtr> members;
     vector<shared_ptr<Event>> events;
+    shared_ptr<Map> map;
+    size_t position = 0;
     u16string text;
 };
 
@@ -152,7 +161,7 @@ static void SetHost(Session& session, const MemberPtr& host, uint64_t context)
     if (session.host != host)
     {
         session.host = host;
-        Raise(HostChanged, session.type, context);
+        Raise(HostChanged, session.type, context)->member = host;
     }
 }
 
@@ -163,7 +172,7 @@ static void Join(Session& session, const vector<MemberPtr>& members)
         session.members.push_back(member);
         (session.type == LobbySession ? member->inLobby : member->inGame) = true;
     }
-    Raise(MemberJoined, session.type);
+    Raise(MemberJoined, session.type)->members = members;
     if (!session.host && !session.members.empty())
     {
         SetHost(session, session.members[0], 0);
@@ -177,7 +186,7 @@ static void Leave(Session& session, const vector<MemberPtr>& members)
         std::erase(session.members, member);
         (session.type == LobbySession ? member->inLobby : member->inGame) = false;
     }
-    Raise(MemberLeft, session.type);
+    Raise(MemberLeft, session.type)->members = members;
     if (std::find(members.begin(), members.end(), session.host) != members.end())
     {
         session.host = nullptr;
@@ -188,23 +197,29 @@ static void Leave(Session& session, const vector<MemberPtr>& members)
     }
 }
 
-// Raises the event of a call for a local user and answers that user's lobby member, or fails the
-// event when the user is not one.
-static MemberPtr LocalMember(void* self, int userId, int type, uint64_t context)
+// Raises the event of a call for a local user, with that user's lobby member, or fails the event
+// when the user is not one.
+static shared_ptr<Event> LocalMemberEvent(void* self, int userId, int type, uint64_t context)
 {
     auto event = Raise(type, S(self).type, context);
-    MemberPtr member = Find(S(self), Num(userId));
-    if (!member)
+    event->xboxUserId = Num(userId);
+    event->member = Find(S(self), event->xboxUserId);
+    if (!event->member)
     {
         Fail(*event, u"the user is not a lobby member");
     }
-    return member;
+    return event;
+}
+
+static void MemberPropertyChange(Event& event)
+{
+    event.properties = Json(event.member->properties);
 }
 
 static void SetProperty(Session& session, const char16_t* name, const char16_t* valueJson, uint64_t context)
 {
     session.properties[Str(name)] = Str(valueJson);
-    Raise(SessionPropertyChanged, session.type, context);
+    Raise(SessionPropertyChanged, session.type, context)->properties = Json(session.properties);
 }
 
 static void JoinLobby(const char16_t* handleId, const vector<u16string>& xboxUserIds)
@@ -212,6 +227,7 @@ static void JoinLobby(const char16_t* handleId, const vector<u16string>& xboxUse
     for (auto& xboxUserId : xboxUserIds)
     {
         auto event = Raise(JoinLobbyCompleted, LobbySession);
+        event->xboxUserId = xboxUserId;
         if (Str(handleId).empty())
         {
             Fail(*event, u"the handle id is empty");
@@ -236,11 +252,16 @@ static void CompleteMatch()
     {
         members.push_back(NewMember(Num(9000000000LL + gManager.memberCount + 1), false));
     }
-    Raise(PerformQosMeasurements, GameSession);
+    auto tokens = make_shared<Map>();
+    for (auto& member : members)
+    {
+        (*tokens)[member->connectionAddress] = member->deviceToken;
+    }
+    Raise(PerformQosMeasurements, GameSession)->addressToDeviceTokens = tokens;
     StartGame(gManager.hopper, u"", members);
     gManager.matchStatus = MatchCompleted;
     gManager.estimatedWaitTime = 0;
-    Raise(FindMatchCompleted, GameSession);
+    Raise(FindMatchCompleted, GameSession)->status = MatchCompleted;
 }
 
 #define DISPOSE(Name) void Name##_Dispose(void* self) { delete &H(self); }
@@ -277,7 +298,10 @@ void MultiplayerManager_FindMatch(const char16_t* hopperName, const char16_t* at
     if (Str(hopperName).empty())
     {
         gManager.matchStatus = MatchFailed;
-        Fail(*Raise(FindMatchCompleted, GameSession), u"the hopper name is empty");
+        auto event = Raise(FindMatchCompleted, GameSession);
+        event->status = MatchFailed;
+        event->cause = MatchmakingFailure;
+        Fail(*event, u"the hopper name is empty");
         return;
     }
     gManager.hopper = hopperName;
@@ -291,7 +315,7 @@ void MultiplayerManager_CancelMatch()
     {
         gManager.matchStatus = MatchCanceled;
         gManager.estimatedWaitTime = 0;
-        Raise(FindMatchCompleted, GameSession);
+        Raise(FindMatchCompleted, GameSession)->status = MatchCanceled;
     }
 }
 
@@ -385,7 +409,7 @@ MEMBER_LIST(MultiplayerLobbySession_LocalMembers)
 
 void MultiplayerLobbySession_AddLocalUser(void* self, int userId)
 {
-    Raise(UserAdded, LobbySession);
+    Raise(UserAdded, LobbySession)->xboxUserId = Num(userId);
     if (!Find(S(self), Num(userId)))
     {
         Join(S(self), { NewMember(Num(userId), true) });
@@ -394,43 +418,45 @@ void MultiplayerLobbySession_AddLocalUser(void* self, int userId)
 
 void MultiplayerLobbySession_RemoveLocalUser(void* self, int userId)
 {
-    MemberPtr member = LocalMember(self, userId, UserRemoved, 0);
-    if (member)
+    auto event = LocalMemberEvent(self, userId, UserRemoved, 0);
+    if (event->member)
     {
-        Leave(S(self), { member });
+        Leave(S(self), { event->member });
     }
 }
 
 void MultiplayerLobbySession_SetLocalMemberProperties(void* self, int userId, const char16_t* name, const char16_t* valueJson, uint64_t context)
 {
-    MemberPtr member = LocalMember(self, userId, MemberPropertyChanged, context);
-    if (member)
+    auto event = LocalMemberEvent(self, userId, MemberPropertyChanged, context);
+    if (event->member)
     {
-        member->properties[Str(name)] = Str(valueJson);
+        event->member->properties[Str(name)] = Str(valueJson);
+        MemberPropertyChange(*event);
     }
 }
 
 void MultiplayerLobbySession_DeleteLocalMemberProperties(void* self, int userId, const char16_t* name, uint64_t context)
 {
-    MemberPtr member = LocalMember(self, userId, MemberPropertyChanged, context);
-    if (member)
+    auto event = LocalMemberEvent(self, userId, MemberPropertyChanged, context);
+    if (event->member)
     {
-        member->properties.erase(Str(name));
+        event->member->properties.erase(Str(name));
+        MemberPropertyChange(*event);
     }
 }
 
 void MultiplayerLobbySession_SetLocalMemberConnectionAddress(void* self, int userId, const char16_t* connectionAddress, uint64_t context)
 {
-    MemberPtr member = LocalMember(self, userId, LocalMemberConnectionAddressWriteCompleted, context);
-    if (member)
+    auto event = LocalMemberEvent(self, userId, LocalMemberConnectionAddressWriteCompleted, context);
+    if (event->member)
     {
-        member->connectionAddress = Str(connectionAddress);
+        event->member->connectionAddress = Str(connectionAddress);
     }
 }
 
 void MultiplayerLobbySession_InviteFriends(void* self, int userId, const char16_t* contextStringId, const char16_t* customActivationContext)
 {
-    LocalMember(self, userId, InviteSent, 0);
+    LocalMemberEvent(self, userId, InviteSent, 0);
 }
 
 int MultiplayerEvent_ErrorCode(void* self) { return E(self).errorCode; }
@@ -439,6 +465,80 @@ uint32_t MultiplayerEvent_EventType(void* self) { return E(self).type; }
 uint32_t MultiplayerEvent_SessionType(void* self) { return E(self).sessionType; }
 uint64_t MultiplayerEvent_Context(void* self) { return E(self).context; }
 DISPOSE(MultiplayerEvent)
+
+#define EVENT_ARGS(Kind) \
+    void* MultiplayerEvent_##Kind##EventArgs(void* self) { return E(self).type == Kind ? Wrap({ .event = H(self).event }) : nullptr; } \
+    DISPOSE(Kind##EventArgs)
+
+EVENT_ARGS(UserAdded)
+EVENT_ARGS(UserRemoved)
+EVENT_ARGS(MemberJoined)
+EVENT_ARGS(MemberLeft)
+EVENT_ARGS(HostChanged)
+EVENT_ARGS(JoinLobbyCompleted)
+EVENT_ARGS(SessionPropertyChanged)
+EVENT_ARGS(MemberPropertyChanged)
+EVENT_ARGS(PerformQosMeasurements)
+EVENT_ARGS(FindMatchCompleted)
+EVENT_ARGS(TournamentRegistrationStateChanged)
+EVENT_ARGS(TournamentGameSessionReady)
+
+const char16_t* UserAddedEventArgs_XboxUserId(void* self) { return E(self).xboxUserId.c_str(); }
+const char16_t* UserRemovedEventArgs_XboxUserId(void* self) { return E(self).xboxUserId.c_str(); }
+const char16_t* JoinLobbyCompletedEventArgs_InvitedXboxUserId(void* self) { return E(self).xboxUserId.c_str(); }
+void* MemberJoinedEventArgs_Members(void* self) { return Wrap({ .members = E(self).members }); }
+MEMBER_LIST(MemberJoinedEventArgs_Members)
+void* MemberLeftEventArgs_Members(void* self) { return Wrap({ .members = E(self).members }); }
+MEMBER_LIST(MemberLeftEventArgs_Members)
+void* HostChangedEventArgs_HostMember(void* self) { return MemberHandle(E(self).member); }
+void* MemberPropertyChangedEventArgs_Member(void* self) { return MemberHandle(E(self).member); }
+const char16_t* MemberPropertyChangedEventArgs_Properties(void* self) { return E(self).properties.c_str(); }
+const char16_t* SessionPropertyChangedEventArgs_Properties(void* self) { return E(self).properties.c_str(); }
+uint32_t FindMatchCompletedEventArgs_MatchStatus(void* self) { return E(self).status; }
+uint32_t FindMatchCompletedEventArgs_InitializationFailureCause(void* self) { return E(self).cause; }
+uint32_t TournamentRegistrationStateChangedEventArgs_RegistrationState(void* self) { return E(self).status; }
+uint32_t TournamentRegistrationStateChangedEventArgs_RegistrationReason(void* self) { return E(self).cause; }
+uint64_t TournamentGameSessionReadyEventArgs_StartTime(void* self) { return E(self).startTime; }
+
+// The QoS map, its iterators (at a position) and their key-value pairs (at the same position).
+#define QOS(Name) PerformQosMeasurementsEventArgs_AddressToDeviceTokens##Name
+void* QOS()(void* self) { return Wrap({ .map = E(self).addressToDeviceTokens }); }
+uint32_t QOS(_Length)(void* self) { return uint32_t(H(self).map->size()); }
+const char16_t* QOS(_Lookup)(void* self, const char16_t* key)
+{
+    auto found = H(self).map->find(Str(key));
+    return found != H(self).map->end() ? found->second.c_str() : nullptr;
+}
+int QOS(_HasKey)(void* self, const char16_t* key) { return int(H(self).map->count(Str(key))); }
+DISPOSE(PerformQosMeasurementsEventArgs_AddressToDeviceTokens)
+void* QOS(_First)(void* self) { return Wrap({ .map = H(self).map }); }
+int QOS(_Iterator_HasCurrent)(void* self) { return H(self).position < H(self).map->size(); }
+void* QOS(_Iterator_Current)(void* self) { return QOS(_Iterator_HasCurrent)(self) ? Wrap({ .map = H(self).map, .position = H(self).position }) : nullptr; }
+int QOS(_Iterator_MoveNext)(void* self)
+{
+    if (QOS(_Iterator_HasCurrent)(self))
+    {
+        ++H(self).position;
+    }
+    return QOS(_Iterator_HasCurrent)(self);
+}
+DISPOSE(PerformQosMeasurementsEventArgs_AddressToDeviceTokens_Iterator)
+const char16_t* QOS(_KeyValuePair_Key)(void* self) { return std::next(H(self).map->begin(), H(self).position)->first.c_str(); }
+const char16_t* QOS(_KeyValuePair_Value)(void* self) { return std::next(H(self).map->begin(), H(self).position)->second.c_str(); }
+DISPOSE(PerformQosMeasurementsEventArgs_AddressToDeviceTokens_KeyValuePair)
+
+// The stand-in's own entries: the service's tournament events, which no call of the plug-in is behind.
+void MultiplayerStub_RaiseTournamentRegistrationStateChanged(uint32_t state, uint32_t reason)
+{
+    auto event = Raise(TournamentRegistrationStateChanged, LobbySession);
+    event->status = state;
+    event->cause = reason;
+}
+
+void MultiplayerStub_RaiseTournamentGameSessionReady(uint64_t startTime)
+{
+    Raise(TournamentGameSessionReady, GameSession)->startTime = startTime;
+}
 
 uint32_t MultiplayerEventList_Length(void* self) { return uint32_t(H(self).events.size()); }
 void* MultiplayerEventList_GetAt(void* self, uint32_t idx) { return idx < H(self).events.size() ? Wrap({ .event = H(self).events[idx] }) : nullptr; }

@@ -17,7 +17,7 @@ public class MultiplayerTests
     public const uint UserAdded = 0, UserRemoved = 1, MemberJoined = 2, MemberLeft = 3, HostChanged = 4,
         JoinLobbyCompleted = 5, SessionPropertyChanged = 6, MemberPropertyChanged = 7, ConnectionAddressWritten = 8,
         JoinabilityStateChanged = 9, PerformQosMeasurements = 10, FindMatchCompleted = 11, JoinGameCompleted = 12,
-        LeaveGameCompleted = 13;
+        LeaveGameCompleted = 13, TournamentRegistrationStateChanged = 15, TournamentGameSessionReady = 16;
     const uint LobbySessionType = 1, GameSessionType = 2;
     const int InvalidArgument = unchecked((int)0x80070057);
 
