@@ -216,6 +216,14 @@ static void MemberPropertyChange(Event& event)
     event.properties = Json(event.member->properties);
 }
 
+static void JoinLocalUser(Session& session, const u16string& xboxUserId)
+{
+    if (!Find(session, xboxUserId))
+    {
+        Join(session, { NewMember(xboxUserId, true) });
+    }
+}
+
 static void SetProperty(Session& session, const char16_t* name, const char16_t* valueJson, uint64_t context)
 {
     session.properties[Str(name)] = Str(valueJson);
@@ -232,9 +240,9 @@ static void JoinLobby(const char16_t* handleId, const vector<u16string>& xboxUse
         {
             Fail(*event, u"the handle id is empty");
         }
-        else if (!Find(*gManager.lobby, xboxUserId))
+        else
         {
-            Join(*gManager.lobby, { NewMember(xboxUserId, true) });
+            JoinLocalUser(*gManager.lobby, xboxUserId);
         }
     }
 }
@@ -410,10 +418,7 @@ MEMBER_LIST(MultiplayerLobbySession_LocalMembers)
 void MultiplayerLobbySession_AddLocalUser(void* self, int userId)
 {
     Raise(UserAdded, LobbySession)->xboxUserId = Num(userId);
-    if (!Find(S(self), Num(userId)))
-    {
-        Join(S(self), { NewMember(Num(userId), true) });
-    }
+    JoinLocalUser(S(self), Num(userId));
 }
 
 void MultiplayerLobbySession_RemoveLocalUser(void* self, int userId)

@@ -27,14 +27,6 @@ public class MultiplayerEventTests
         return events.Where(e => MultiplayerEvent_EventType(e) == type).Select(args).Select(a => { T value = read(a); dispose(a); return value; }).ToArray();
     }
 
-    static string[] Members(IntPtr args, Func<IntPtr, IntPtr> members, Func<IntPtr, uint> length, Func<IntPtr, uint, IntPtr> getAt, Action<IntPtr> dispose)
-    {
-        IntPtr list = members(args);
-        string[] ids = XboxUserIds(Enumerable.Range(0, (int)length(list)).Select(i => getAt(list, (uint)i)).ToArray());
-        dispose(list);
-        return ids;
-    }
-
     [Fact]
     public void UserEventsGiveTheUsersXboxUserId()
     {
@@ -52,10 +44,10 @@ public class MultiplayerEventTests
         MultiplayerLobbySession_RemoveLocalUser(lobby, 2);
         IntPtr[] events = DoWork();
         Assert.Equal(new[] { new[] { "1" }, new[] { "2" } }, Args(events, MemberJoined, MultiplayerEvent_MemberJoinedEventArgs,
-            a => Members(a, MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members, MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members_Length, MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members_GetAt, MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members_Dispose),
+            a => XboxUserIds(Items(MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members(a), MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members_Length, MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members_GetAt, MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Members_Dispose)),
             MemberJoinedEventArgsPlugin.MemberJoinedEventArgs_Dispose));
         Assert.Equal(new[] { new[] { "2" } }, Args(events, MemberLeft, MultiplayerEvent_MemberLeftEventArgs,
-            a => Members(a, MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members, MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members_Length, MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members_GetAt, MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members_Dispose),
+            a => XboxUserIds(Items(MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members(a), MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members_Length, MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members_GetAt, MemberLeftEventArgsPlugin.MemberLeftEventArgs_Members_Dispose)),
             MemberLeftEventArgsPlugin.MemberLeftEventArgs_Dispose));
     }
 

@@ -23,14 +23,18 @@ public class MultiplayerTests
 
     public static string Str(IntPtr text) => Marshal.PtrToStringUni(text);
 
-    // The events of one DoWork; each event handle is the caller's to release.
-    public static IntPtr[] DoWork()
+    // The items of a native list, read with its Length and GetAt (zero past the end), then the
+    // list released; each item handle is the caller's to release.
+    public static IntPtr[] Items(IntPtr list, Func<IntPtr, uint> length, Func<IntPtr, uint, IntPtr> getAt, Action<IntPtr> dispose)
     {
-        IntPtr list = MultiplayerManager_DoWork();
-        IntPtr[] events = Enumerable.Range(0, (int)MultiplayerEventList_Length(list)).Select(i => MultiplayerEventList_GetAt(list, (uint)i)).ToArray();
-        MultiplayerEventList_Dispose(list);
-        return events;
+        IntPtr[] items = Enumerable.Range(0, (int)length(list)).Select(i => getAt(list, (uint)i)).ToArray();
+        Assert.Equal(IntPtr.Zero, getAt(list, (uint)items.Length));
+        dispose(list);
+        return items;
     }
+
+    // The events of one DoWork.
+    public static IntPtr[] DoWork() => Items(MultiplayerManager_DoWork(), MultiplayerEventList_Length, MultiplayerEventList_GetAt, MultiplayerEventList_Dispose);
 
     public static IntPtr StartLobby(params int[] userIds)
     {
@@ -45,22 +49,9 @@ public class MultiplayerTests
 
     public static string[] XboxUserIds(IntPtr[] members) => members.Select(m => Str(MultiplayerMember_XboxUserId(m))).ToArray();
 
-    static IntPtr[] LobbyMembers(IntPtr lobby)
-    {
-        IntPtr list = MultiplayerLobbySession_Members(lobby);
-        IntPtr[] members = Enumerable.Range(0, (int)MultiplayerLobbySession_Members_Length(list)).Select(i => MultiplayerLobbySession_Members_GetAt(list, (uint)i)).ToArray();
-        Assert.Equal(IntPtr.Zero, MultiplayerLobbySession_Members_GetAt(list, (uint)members.Length));
-        MultiplayerLobbySession_Members_Dispose(list);
-        return members;
-    }
+    static IntPtr[] LobbyMembers(IntPtr lobby) => Items(MultiplayerLobbySession_Members(lobby), MultiplayerLobbySession_Members_Length, MultiplayerLobbySession_Members_GetAt, MultiplayerLobbySession_Members_Dispose);
 
-    public static IntPtr[] GameMembers(IntPtr game)
-    {
-        IntPtr list = MultiplayerGameSession_Members(game);
-        IntPtr[] members = Enumerable.Range(0, (int)MultiplayerGameSession_Members_Length(list)).Select(i => MultiplayerGameSession_Members_GetAt(list, (uint)i)).ToArray();
-        MultiplayerGameSession_Members_Dispose(list);
-        return members;
-    }
+    static IntPtr[] GameMembers(IntPtr game) => Items(MultiplayerGameSession_Members(game), MultiplayerGameSession_Members_Length, MultiplayerGameSession_Members_GetAt, MultiplayerGameSession_Members_Dispose);
 
     [Fact]
     public void TheLobbyKeepsItsMembersHostAndPropertiesAndDoWorkAnswersTheirEvents()
