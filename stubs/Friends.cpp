@@ -49,12 +49,9 @@ int XboxSocialRelationshipResult_GetNextAsync(Page* self, uint32_t maxItems, Obj
     return 1;
 }
 
-// A page's wrapper may release it twice (Dispose, then its finalizer), so the page itself stays
-// and only its relationships are let go, once.
 void XboxSocialRelationshipResult_Dispose(Page* self)
 {
-    self->relationships.reset();
-    self->count = 0;
+    delete self;
 }
 
 int XboxSocialRelationshipList_Length(Page* self)

@@ -39,6 +39,8 @@ public class FriendsTests
             Assert.Equal(5u, next.TotalCount);
             pages.Add(UserIds(next));
             page.Dispose();
+            // Released once: neither a second Dispose nor the finalizer reaches the native page again.
+            Assert.Equal(IntPtr.Zero, page.GetNativePtr());
             page = next;
         }
         Assert.Equal(new[] { new[] { "101", "102" }, new[] { "103", "104" }, new[] { "105" } }, pages);

@@ -73,11 +73,14 @@ namespace Friends
         ~XboxSocialRelationshipResult() { Dispose(); }
         public void Dispose()
         {
-            // A zero pointer means no native object, so nothing is released.
+            // A zero pointer means no native object, so nothing is released; the pointer is cleared
+            // once released, so a second Dispose or the finalizer releases nothing again.
             if (m_Self != System.IntPtr.Zero)
             {
                 XboxSocialRelationshipResultPlugin.XboxSocialRelationshipResult_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
+            System.GC.SuppressFinalize(this);
         }
 
         [MonoPInvokeCallback(typeof(ObjectResultCallback))]
