@@ -98,13 +98,13 @@ static const char16_t kRemoteDevice[] = u"other-device";
 
 static u16string Str(const char16_t* text) { return text ? text : u""; }
 static u16string Num(long long n) { std::string s = std::to_string(n); return u16string(s.begin(), s.end()); }
-static Handle& H(void* self) { return *static_cast<Handle*>(self); }
-static Session& S(void* self) { return *H(self).session; }
-static Member& M(void* self) { return *H(self).member; }
-static Event& E(void* self) { return *H(self).event; }
+static Handle& HandleOf(void* self) { return *static_cast<Handle*>(self); }
+static Session& SessionOf(void* self) { return *HandleOf(self).session; }
+static Member& MemberOf(void* self) { return *HandleOf(self).member; }
+static Event& EventOf(void* self) { return *HandleOf(self).event; }
 static void* Wrap(Handle handle) { return new Handle(std::move(handle)); }
 static void* MemberHandle(const MemberPtr& member) { return member ? Wrap({ .member = member }) : nullptr; }
-static const char16_t* Text(void* self, const u16string& text) { return (H(self).text = text).c_str(); }
+static const char16_t* Text(void* self, const u16string& text) { return (HandleOf(self).text = text).c_str(); }
 
 static u16string Json(const Map& map)
 {
@@ -201,9 +201,9 @@ static void Leave(Session& session, const vector<MemberPtr>& members)
 // when the user is not one.
 static shared_ptr<Event> LocalMemberEvent(void* self, int userId, int type, uint64_t context)
 {
-    auto event = Raise(type, S(self).type, context);
+    auto event = Raise(type, SessionOf(self).type, context);
     event->xboxUserId = Num(userId);
-    event->member = Find(S(self), event->xboxUserId);
+    event->member = Find(SessionOf(self), event->xboxUserId);
     if (!event->member)
     {
         Fail(*event, u"the user is not a lobby member");
@@ -272,26 +272,26 @@ static void CompleteMatch()
     Raise(FindMatchCompleted, GameSession)->status = MatchCompleted;
 }
 
-#define DISPOSE(Name) void Name##_Dispose(void* self) { delete &H(self); }
+#define DISPOSE(Name) void Name##_Dispose(void* self) { delete &HandleOf(self); }
 
 #define MEMBER_LIST(Name) \
-    uint32_t Name##_Length(void* self) { return uint32_t(H(self).members.size()); } \
-    void* Name##_GetAt(void* self, uint32_t idx) { return idx < H(self).members.size() ? MemberHandle(H(self).members[idx]) : nullptr; } \
+    uint32_t Name##_Length(void* self) { return uint32_t(HandleOf(self).members.size()); } \
+    void* Name##_GetAt(void* self, uint32_t idx) { return idx < HandleOf(self).members.size() ? MemberHandle(HandleOf(self).members[idx]) : nullptr; } \
     DISPOSE(Name)
 
 #define SESSION(Name) \
-    const char16_t* Name##_CorrelationId(void* self) { return S(self).correlationId.c_str(); } \
-    const char16_t* Name##_SessionReference(void* self) { return S(self).reference.c_str(); } \
-    void* Name##_Members(void* self) { return Wrap({ .members = S(self).members }); } \
+    const char16_t* Name##_CorrelationId(void* self) { return SessionOf(self).correlationId.c_str(); } \
+    const char16_t* Name##_SessionReference(void* self) { return SessionOf(self).reference.c_str(); } \
+    void* Name##_Members(void* self) { return Wrap({ .members = SessionOf(self).members }); } \
     MEMBER_LIST(Name##_Members) \
-    void* Name##_Host(void* self) { return MemberHandle(S(self).host); } \
-    const char16_t* Name##_Properties(void* self) { return Text(self, Json(S(self).properties)); } \
-    const char16_t* Name##_SessionConstants(void* self) { return S(self).constants.c_str(); } \
+    void* Name##_Host(void* self) { return MemberHandle(SessionOf(self).host); } \
+    const char16_t* Name##_Properties(void* self) { return Text(self, Json(SessionOf(self).properties)); } \
+    const char16_t* Name##_SessionConstants(void* self) { return SessionOf(self).constants.c_str(); } \
     DISPOSE(Name) \
-    int Name##_IsHost(void* self, const char16_t* xboxUserId) { return S(self).host && S(self).host->xboxUserId == Str(xboxUserId); } \
-    void Name##_SetProperties(void* self, const char16_t* name, const char16_t* valueJson, uint64_t context) { SetProperty(S(self), name, valueJson, context); } \
-    void Name##_SetSynchronizedProperties(void* self, const char16_t* name, const char16_t* valueJson, uint64_t context) { SetProperty(S(self), name, valueJson, context); } \
-    void Name##_SetSynchronizedHost(void* self, void* gameHost, uint64_t context) { SetHost(S(self), H(gameHost).member, context); }
+    int Name##_IsHost(void* self, const char16_t* xboxUserId) { return SessionOf(self).host && SessionOf(self).host->xboxUserId == Str(xboxUserId); } \
+    void Name##_SetProperties(void* self, const char16_t* name, const char16_t* valueJson, uint64_t context) { SetProperty(SessionOf(self), name, valueJson, context); } \
+    void Name##_SetSynchronizedProperties(void* self, const char16_t* name, const char16_t* valueJson, uint64_t context) { SetProperty(SessionOf(self), name, valueJson, context); } \
+    void Name##_SetSynchronizedHost(void* self, void* gameHost, uint64_t context) { SetHost(SessionOf(self), HandleOf(gameHost).member, context); }
 
 extern "C" {
 
@@ -404,7 +404,7 @@ SESSION(MultiplayerGameSession)
 void* MultiplayerLobbySession_LocalMembers(void* self)
 {
     Handle handle;
-    for (auto& member : S(self).members)
+    for (auto& member : SessionOf(self).members)
     {
         if (member->local)
         {
@@ -418,7 +418,7 @@ MEMBER_LIST(MultiplayerLobbySession_LocalMembers)
 void MultiplayerLobbySession_AddLocalUser(void* self, int userId)
 {
     Raise(UserAdded, LobbySession)->xboxUserId = Num(userId);
-    JoinLocalUser(S(self), Num(userId));
+    JoinLocalUser(SessionOf(self), Num(userId));
 }
 
 void MultiplayerLobbySession_RemoveLocalUser(void* self, int userId)
@@ -426,7 +426,7 @@ void MultiplayerLobbySession_RemoveLocalUser(void* self, int userId)
     auto event = LocalMemberEvent(self, userId, UserRemoved, 0);
     if (event->member)
     {
-        Leave(S(self), { event->member });
+        Leave(SessionOf(self), { event->member });
     }
 }
 
@@ -464,15 +464,15 @@ void MultiplayerLobbySession_InviteFriends(void* self, int userId, const char16_
     LocalMemberEvent(self, userId, InviteSent, 0);
 }
 
-int MultiplayerEvent_ErrorCode(void* self) { return E(self).errorCode; }
-const char16_t* MultiplayerEvent_ErrorMessage(void* self) { return E(self).errorMessage.c_str(); }
-uint32_t MultiplayerEvent_EventType(void* self) { return E(self).type; }
-uint32_t MultiplayerEvent_SessionType(void* self) { return E(self).sessionType; }
-uint64_t MultiplayerEvent_Context(void* self) { return E(self).context; }
+int MultiplayerEvent_ErrorCode(void* self) { return EventOf(self).errorCode; }
+const char16_t* MultiplayerEvent_ErrorMessage(void* self) { return EventOf(self).errorMessage.c_str(); }
+uint32_t MultiplayerEvent_EventType(void* self) { return EventOf(self).type; }
+uint32_t MultiplayerEvent_SessionType(void* self) { return EventOf(self).sessionType; }
+uint64_t MultiplayerEvent_Context(void* self) { return EventOf(self).context; }
 DISPOSE(MultiplayerEvent)
 
 #define EVENT_ARGS(Kind) \
-    void* MultiplayerEvent_##Kind##EventArgs(void* self) { return E(self).type == Kind ? Wrap({ .event = H(self).event }) : nullptr; } \
+    void* MultiplayerEvent_##Kind##EventArgs(void* self) { return EventOf(self).type == Kind ? Wrap({ .event = HandleOf(self).event }) : nullptr; } \
     DISPOSE(Kind##EventArgs)
 
 EVENT_ARGS(UserAdded)
@@ -488,48 +488,48 @@ EVENT_ARGS(FindMatchCompleted)
 EVENT_ARGS(TournamentRegistrationStateChanged)
 EVENT_ARGS(TournamentGameSessionReady)
 
-const char16_t* UserAddedEventArgs_XboxUserId(void* self) { return E(self).xboxUserId.c_str(); }
-const char16_t* UserRemovedEventArgs_XboxUserId(void* self) { return E(self).xboxUserId.c_str(); }
-const char16_t* JoinLobbyCompletedEventArgs_InvitedXboxUserId(void* self) { return E(self).xboxUserId.c_str(); }
-void* MemberJoinedEventArgs_Members(void* self) { return Wrap({ .members = E(self).members }); }
+const char16_t* UserAddedEventArgs_XboxUserId(void* self) { return EventOf(self).xboxUserId.c_str(); }
+const char16_t* UserRemovedEventArgs_XboxUserId(void* self) { return EventOf(self).xboxUserId.c_str(); }
+const char16_t* JoinLobbyCompletedEventArgs_InvitedXboxUserId(void* self) { return EventOf(self).xboxUserId.c_str(); }
+void* MemberJoinedEventArgs_Members(void* self) { return Wrap({ .members = EventOf(self).members }); }
 MEMBER_LIST(MemberJoinedEventArgs_Members)
-void* MemberLeftEventArgs_Members(void* self) { return Wrap({ .members = E(self).members }); }
+void* MemberLeftEventArgs_Members(void* self) { return Wrap({ .members = EventOf(self).members }); }
 MEMBER_LIST(MemberLeftEventArgs_Members)
-void* HostChangedEventArgs_HostMember(void* self) { return MemberHandle(E(self).member); }
-void* MemberPropertyChangedEventArgs_Member(void* self) { return MemberHandle(E(self).member); }
-const char16_t* MemberPropertyChangedEventArgs_Properties(void* self) { return E(self).properties.c_str(); }
-const char16_t* SessionPropertyChangedEventArgs_Properties(void* self) { return E(self).properties.c_str(); }
-uint32_t FindMatchCompletedEventArgs_MatchStatus(void* self) { return E(self).status; }
-uint32_t FindMatchCompletedEventArgs_InitializationFailureCause(void* self) { return E(self).cause; }
-uint32_t TournamentRegistrationStateChangedEventArgs_RegistrationState(void* self) { return E(self).status; }
-uint32_t TournamentRegistrationStateChangedEventArgs_RegistrationReason(void* self) { return E(self).cause; }
-uint64_t TournamentGameSessionReadyEventArgs_StartTime(void* self) { return E(self).startTime; }
+void* HostChangedEventArgs_HostMember(void* self) { return MemberHandle(EventOf(self).member); }
+void* MemberPropertyChangedEventArgs_Member(void* self) { return MemberHandle(EventOf(self).member); }
+const char16_t* MemberPropertyChangedEventArgs_Properties(void* self) { return EventOf(self).properties.c_str(); }
+const char16_t* SessionPropertyChangedEventArgs_Properties(void* self) { return EventOf(self).properties.c_str(); }
+uint32_t FindMatchCompletedEventArgs_MatchStatus(void* self) { return EventOf(self).status; }
+uint32_t FindMatchCompletedEventArgs_InitializationFailureCause(void* self) { return EventOf(self).cause; }
+uint32_t TournamentRegistrationStateChangedEventArgs_RegistrationState(void* self) { return EventOf(self).status; }
+uint32_t TournamentRegistrationStateChangedEventArgs_RegistrationReason(void* self) { return EventOf(self).cause; }
+uint64_t TournamentGameSessionReadyEventArgs_StartTime(void* self) { return EventOf(self).startTime; }
 
 // The QoS map, its iterators (at a position) and their key-value pairs (at the same position).
 #define QOS(Name) PerformQosMeasurementsEventArgs_AddressToDeviceTokens##Name
-void* QOS()(void* self) { return Wrap({ .map = E(self).addressToDeviceTokens }); }
-uint32_t QOS(_Length)(void* self) { return uint32_t(H(self).map->size()); }
+void* QOS()(void* self) { return Wrap({ .map = EventOf(self).addressToDeviceTokens }); }
+uint32_t QOS(_Length)(void* self) { return uint32_t(HandleOf(self).map->size()); }
 const char16_t* QOS(_Lookup)(void* self, const char16_t* key)
 {
-    auto found = H(self).map->find(Str(key));
-    return found != H(self).map->end() ? found->second.c_str() : nullptr;
+    auto found = HandleOf(self).map->find(Str(key));
+    return found != HandleOf(self).map->end() ? found->second.c_str() : nullptr;
 }
-int QOS(_HasKey)(void* self, const char16_t* key) { return int(H(self).map->count(Str(key))); }
+int QOS(_HasKey)(void* self, const char16_t* key) { return int(HandleOf(self).map->count(Str(key))); }
 DISPOSE(PerformQosMeasurementsEventArgs_AddressToDeviceTokens)
-void* QOS(_First)(void* self) { return Wrap({ .map = H(self).map }); }
-int QOS(_Iterator_HasCurrent)(void* self) { return H(self).position < H(self).map->size(); }
-void* QOS(_Iterator_Current)(void* self) { return QOS(_Iterator_HasCurrent)(self) ? Wrap({ .map = H(self).map, .position = H(self).position }) : nullptr; }
+void* QOS(_First)(void* self) { return Wrap({ .map = HandleOf(self).map }); }
+int QOS(_Iterator_HasCurrent)(void* self) { return HandleOf(self).position < HandleOf(self).map->size(); }
+void* QOS(_Iterator_Current)(void* self) { return QOS(_Iterator_HasCurrent)(self) ? Wrap({ .map = HandleOf(self).map, .position = HandleOf(self).position }) : nullptr; }
 int QOS(_Iterator_MoveNext)(void* self)
 {
     if (QOS(_Iterator_HasCurrent)(self))
     {
-        ++H(self).position;
+        ++HandleOf(self).position;
     }
     return QOS(_Iterator_HasCurrent)(self);
 }
 DISPOSE(PerformQosMeasurementsEventArgs_AddressToDeviceTokens_Iterator)
-const char16_t* QOS(_KeyValuePair_Key)(void* self) { return std::next(H(self).map->begin(), H(self).position)->first.c_str(); }
-const char16_t* QOS(_KeyValuePair_Value)(void* self) { return std::next(H(self).map->begin(), H(self).position)->second.c_str(); }
+const char16_t* QOS(_KeyValuePair_Key)(void* self) { return std::next(HandleOf(self).map->begin(), HandleOf(self).position)->first.c_str(); }
+const char16_t* QOS(_KeyValuePair_Value)(void* self) { return std::next(HandleOf(self).map->begin(), HandleOf(self).position)->second.c_str(); }
 DISPOSE(PerformQosMeasurementsEventArgs_AddressToDeviceTokens_KeyValuePair)
 
 // The stand-in's own entries: the service's tournament events, which no call of the plug-in is behind.
@@ -545,21 +545,21 @@ void MultiplayerStub_RaiseTournamentGameSessionReady(uint64_t startTime)
     Raise(TournamentGameSessionReady, GameSession)->startTime = startTime;
 }
 
-uint32_t MultiplayerEventList_Length(void* self) { return uint32_t(H(self).events.size()); }
-void* MultiplayerEventList_GetAt(void* self, uint32_t idx) { return idx < H(self).events.size() ? Wrap({ .event = H(self).events[idx] }) : nullptr; }
+uint32_t MultiplayerEventList_Length(void* self) { return uint32_t(HandleOf(self).events.size()); }
+void* MultiplayerEventList_GetAt(void* self, uint32_t idx) { return idx < HandleOf(self).events.size() ? Wrap({ .event = HandleOf(self).events[idx] }) : nullptr; }
 DISPOSE(MultiplayerEventList)
 
-uint32_t MultiplayerMember_MemberId(void* self) { return M(self).id; }
+uint32_t MultiplayerMember_MemberId(void* self) { return MemberOf(self).id; }
 const char16_t* MultiplayerMember_TeamId(void* self) { return u""; }
-const char16_t* MultiplayerMember_XboxUserId(void* self) { return M(self).xboxUserId.c_str(); }
-const char16_t* MultiplayerMember_DebugGamertag(void* self) { return M(self).gamertag.c_str(); }
-int MultiplayerMember_IsLocal(void* self) { return M(self).local; }
-int MultiplayerMember_IsInLobby(void* self) { return M(self).inLobby; }
-int MultiplayerMember_IsInGame(void* self) { return M(self).inGame; }
-uint32_t MultiplayerMember_Status(void* self) { return M(self).inLobby || M(self).inGame ? Active : Inactive; }
-const char16_t* MultiplayerMember_ConnectionAddress(void* self) { return M(self).connectionAddress.c_str(); }
-const char16_t* MultiplayerMember_Properties(void* self) { return Text(self, Json(M(self).properties)); }
+const char16_t* MultiplayerMember_XboxUserId(void* self) { return MemberOf(self).xboxUserId.c_str(); }
+const char16_t* MultiplayerMember_DebugGamertag(void* self) { return MemberOf(self).gamertag.c_str(); }
+int MultiplayerMember_IsLocal(void* self) { return MemberOf(self).local; }
+int MultiplayerMember_IsInLobby(void* self) { return MemberOf(self).inLobby; }
+int MultiplayerMember_IsInGame(void* self) { return MemberOf(self).inGame; }
+uint32_t MultiplayerMember_Status(void* self) { return MemberOf(self).inLobby || MemberOf(self).inGame ? Active : Inactive; }
+const char16_t* MultiplayerMember_ConnectionAddress(void* self) { return MemberOf(self).connectionAddress.c_str(); }
+const char16_t* MultiplayerMember_Properties(void* self) { return Text(self, Json(MemberOf(self).properties)); }
 DISPOSE(MultiplayerMember)
-int MultiplayerMember_IsMemberOnSameDevice(void* self, void* member) { return M(self).deviceToken == M(member).deviceToken; }
+int MultiplayerMember_IsMemberOnSameDevice(void* self, void* member) { return MemberOf(self).deviceToken == MemberOf(member).deviceToken; }
 
 }
